@@ -1,0 +1,43 @@
+using UnityEngine;
+
+
+
+
+public class Manager<T> : MonoBehaviour where T : Component {
+
+
+
+
+
+	private static T _instance;
+
+
+
+	public static T instance {
+
+		get {return _instance;}
+
+		set {_instance = value;}
+
+	}
+
+
+
+	public virtual void Awake(){
+
+		// Any object other than the registered instance destroys its whole GameObject.
+		if (instance != this as T) {
+
+			Destroy(this.gameObject);
+
+			return;
+
+		}
+
+
+
+	}
+
+
+
+}
