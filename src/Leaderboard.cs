@@ -45,6 +45,7 @@ public class Leaderboard : MonoBehaviour {
 		
 	void Awake(){
 		FormatId();
+		UpdateOldBestScore();
 	}
 	
 	public void FormatId(){

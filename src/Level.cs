@@ -317,7 +317,7 @@ public class Level : MonoBehaviourBase {
 	}
 	
 	public int LastScore(){
-		return leaderboard.BestScore();
+		return leaderboard.LastScore();
 	}
 	
 	public int BestScore(){

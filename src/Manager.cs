@@ -15,7 +15,7 @@ public class Manager<T> : MonoBehaviour where T : Component {
 
 	public static T instance {
 
-		get {return _instance;}
+		get {if (!_instance) _instance = FindObjectOfType<T>(); return _instance;}
 
 		set {_instance = value;}
 
@@ -34,6 +34,7 @@ public class Manager<T> : MonoBehaviour where T : Component {
 
 		}
 
+		SendMessage("Init", null, SendMessageOptions.DontRequireReceiver);
 
 
 	}

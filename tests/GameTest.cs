@@ -1,0 +1,39 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in keeps static state: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts a new game, its PlayerPrefs in a new file: the scene built, its first frames run.</summary>
+public abstract class GameTest
+{
+    static readonly string prefs = Path.Combine(Path.GetTempPath(), "game-test-prefs.json");
+
+    protected GameTest()
+    {
+        File.Delete(prefs);
+        Start();
+    }
+
+    static void Start()
+    {
+        Host.Reset();
+        Host.prefsFile = prefs;
+        AchievementManager.achievements.Clear();
+        Scene.Build();
+        Host.Run(0.1f);
+    }
+
+    /// <summary>Quits and starts the game again with the PlayerPrefs it saved.</summary>
+    protected static void Restart()
+    {
+        Host.Broadcast("OnApplicationQuit");
+        PlayerPrefs.Save();
+        Start();
+    }
+
+    protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
+
+    protected static string Text(string name) => Find<UnityEngine.UI.Text>(name).text;
+}
