@@ -40,14 +40,7 @@ public static class Program
         switch (words[0])
         {
             case "drag":
-                Host.Mouse(numbers[0], numbers[1], true);
-                Host.Run(0, true);
-                for (float t = 0; t < 0.25f; t += Host.frameTime)
-                {
-                    Host.Mouse(numbers[0] + (numbers[2] - numbers[0]) * t / 0.25f, numbers[1] + (numbers[3] - numbers[1]) * t / 0.25f, true);
-                    Host.Run(0, true);
-                }
-                Host.Mouse(numbers[2], numbers[3], false);
+                Host.Drag(numbers[0], numbers[1], numbers[2], numbers[3], true);
                 break;
             case "send":
                 // A button is wired to one component: the object's own script, added after those it requires.

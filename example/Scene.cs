@@ -2,6 +2,7 @@
 // and UnityEvent wiring in code, as the scene file would. Roots stay inactive while built, then are
 // activated in order (LevelManager before anything that reads Level.current).
 using System.Collections.Generic;
+using Hovel;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -15,7 +16,7 @@ public static class Scene
         roots.Clear();
         var camera = Root("MainCamera", new Vector3(0, 0, -10)).AddComponent<Camera>();
         camera.tag = "MainCamera";
-        camera.backgroundColor = new Color(0.2f, 0.6f, 0.9f);
+        camera.backgroundColor = new Color(0.1f, 0.1f, 0.2f);
         Root("EventSystem").AddComponent<EventSystem>();
 
         var levelManager = Root("LevelManager");
@@ -36,7 +37,88 @@ public static class Scene
         Label("LastScoreText", UILevelText.Action.LastScore, "Last ");
         Label("BestScoreText", UILevelText.Action.BestScore, "Best ");
 
+        var prefabs = Root("Prefabs");
+        roots.Remove(prefabs);
+        var gameManager = Root("GameManager").AddComponent<GameManager>();
+        gameManager.camera = camera;
+        gameManager.colors = new List<Color> { new Color(0.2f, 0.6f, 0.9f), new Color(0.3f, 0.7f, 0.5f), new Color(0.9f, 0.7f, 0.3f),
+            new Color(0.9f, 0.5f, 0.3f), new Color(0.8f, 0.3f, 0.5f), new Color(0.5f, 0.3f, 0.8f) };
+        gameManager.targetPrefab = TargetPrefab(prefabs);
+        gameManager.applePrefab = ApplePrefab(prefabs);
+        gameManager.pointsPrefab = Child(prefabs, "Points");
+        gameManager.pointsPrefab.AddComponent<Points>().text = gameManager.pointsPrefab.AddComponent<Text>();
+
+        var bow = Root("Bow", new Vector3(-6, 0, 0)).AddComponent<Bow>();
+        bow.bowString = Child(bow.gameObject, "BowString");
+        bow.bowString.AddComponent<LineRenderer>();
+        bow.helper = Child(bow.gameObject, "Helper").AddComponent<LineRenderer>();
+        bow.helper.enabled = false;
+        bow.arrowPrefab = ArrowPrefab(prefabs);
+
+        // In front of the field, so that rays from the camera meet it first.
+        var touchArea = Root("TouchArea", new Vector3(0, 0, -5));
+        touchArea.AddComponent<BoxCollider>().size = new Vector3(40, 20, 0.1f);
+        var touch = touchArea.AddComponent<TouchInput>();
+        touch.touchStarted.AddListener(bow.TouchStarted);
+        touch.touchUpdated.AddListener(bow.TouchUpdated);
+        touch.touchEnded.AddListener(bow.TouchEnded);
+
+        // Below and beside the field: an arrow that reaches it missed.
+        var missZone = Root("MissZone");
+        missZone.tag = "Target";
+        missZone.AddComponent<Target>().gameOver = true;
+        Box(missZone, new Vector3(0, -7, 0), new Vector3(40, 2, 2));
+        Box(missZone, new Vector3(11, 0, 0), new Vector3(2, 20, 2));
+
         foreach (var root in roots) root.SetActive(true);
+    }
+
+    static BoxCollider Box(GameObject go, Vector3 center, Vector3 size)
+    {
+        var box = go.AddComponent<BoxCollider>();
+        box.center = center;
+        box.size = size;
+        return box;
+    }
+
+    static GameObject ArrowPrefab(GameObject prefabs)
+    {
+        var arrow = Child(prefabs, "Arrow").AddComponent<Arrow>();
+        arrow.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+        Box(arrow.gameObject, new Vector3(0.8f, 0, 0), new Vector3(1, 0.1f, 1));
+        arrow.spriteRenderer = arrow.gameObject.AddComponent<SpriteRenderer>();
+        arrow.arrowHead = Child(arrow.gameObject, "ArrowHead", new Vector3(1.3f, 0, 0));
+        arrow.spriteRendererArrowHead = arrow.arrowHead.AddComponent<SpriteRenderer>();
+        return arrow.gameObject;
+    }
+
+    /// <summary>Rings tagged Target, 10 in the middle, then 5, then 1, that play one emitter.</summary>
+    static GameObject TargetPrefab(GameObject prefabs)
+    {
+        var target = Child(prefabs, "Target");
+        var emitter = Child(target, "Emitter").AddComponent<ParticleSystem>();
+        foreach (int score in new[] { 10, 5, 1 })
+        {
+            var ring = Child(target, "Ring" + score);
+            ring.tag = "Target";
+            var t = ring.AddComponent<Target>();
+            t.score = score;
+            t.emitter = emitter;
+            Box(ring, Vector3.zero, new Vector3(1, score == 10 ? 0.5f : score == 5 ? 1.5f : 2.5f, 1));
+        }
+        return target;
+    }
+
+    static GameObject ApplePrefab(GameObject prefabs)
+    {
+        var apple = Child(prefabs, "Apple").AddComponent<Apple>();
+        foreach (var part in new[] { "AppleBody", "AppleLeaf" })
+        {
+            var fadeOut = Child(apple.gameObject, part).AddComponent<SpriteFadeOut>();
+            fadeOut.sprite = fadeOut.gameObject.AddComponent<SpriteRenderer>();
+            apple.fadeOuts.Add(fadeOut);
+        }
+        return apple.gameObject;
     }
 
     static GameObject Root(string name, Vector3 position = default)

@@ -129,6 +129,21 @@ namespace UnityEngine
         /// <summary>Puts the mouse at a screen point (pixels, 0,0 bottom left), its button pressed or not.</summary>
         public static void Mouse(float x, float y, bool pressed) => Input.Set(new Vector3(x, y, 0), pressed);
 
+        /// <summary>Presses at one screen point, moves to another over 0.25 s, releases.</summary>
+        public static void Drag(float x1, float y1, float x2, float y2, bool paced = false)
+        {
+            Mouse(x1, y1, true);
+            Run(0, paced);
+            int frames = (int)Math.Round(0.25f / frameTime);
+            for (int i = 1; i <= frames; i++)
+            {
+                Mouse(x1 + (x2 - x1) * i / frames, y1 + (y2 - y1) * i / frames, true);
+                Run(0, paced);
+            }
+            Mouse(x2, y2, false);
+            Run(0, paced);
+        }
+
         /// <summary>Presses a key for the next frame.</summary>
         public static void Key(KeyCode key) => Input.keys.Add(key);
 

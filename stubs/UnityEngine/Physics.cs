@@ -1,5 +1,8 @@
-// Stand-in for Unity's physics, camera rays: members only so far; the bodies do not move yet.
+// Stand-in for Unity's physics and camera rays: bodies fall and move at fixed steps, colliders are
+// axis-aligned boxes that report new contacts, rays find the nearest box. An orthographic camera
+// of half-height 5 world units looks along +z.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -16,8 +19,11 @@ namespace UnityEngine
     {
         public bool isKinematic;
         public Vector3 velocity;
+        /// <summary>Kept, not applied.</summary>
         public RigidbodyConstraints constraints;
-        public void AddForce(Vector3 force, ForceMode mode) { }
+
+        /// <summary>VelocityChange adds the force to the velocity at once, whatever the mass.</summary>
+        public void AddForce(Vector3 force, ForceMode mode) => velocity += force;
     }
 
     public class Collider : Component
@@ -26,18 +32,30 @@ namespace UnityEngine
         public bool isTrigger;
     }
 
+    /// <summary>An axis-aligned box of the given size around the object's position plus its rotated center.</summary>
     public class BoxCollider : Collider
     {
         public Vector3 center;
         public Vector3 size = new Vector3(1, 1, 1);
+
+        internal Vector3 min => transform.position + transform.rotation * center - size / 2;
+        internal Vector3 max => transform.position + transform.rotation * center + size / 2;
     }
 
     public struct ContactPoint { public Vector3 point; }
 
     public class Collision
     {
+        /// <summary>The other object's transform; the contact is the point of its box nearest to this one.</summary>
         public Transform transform;
         public ContactPoint[] contacts;
+
+        internal Collision(BoxCollider other, BoxCollider self)
+        {
+            transform = other.transform;
+            Vector3 c = (self.min + self.max) / 2, min = other.min, max = other.max;
+            contacts = new[] { new ContactPoint { point = new Vector3(Mathf.Clamp(c.x, min.x, max.x), Mathf.Clamp(c.y, min.y, max.y), Mathf.Clamp(c.z, min.z, max.z)) } };
+        }
     }
 
     public struct Ray
@@ -54,15 +72,82 @@ namespace UnityEngine
 
     public static class Physics
     {
+        static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
         internal static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
-        internal static void Step(float dt) { }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { hit = default; return false; }
+
+        static float Axis(Vector3 v, int i) => i == 0 ? v.x : i == 1 ? v.y : v.z;
+
+        static bool Moving(Collider c)
+        {
+            var body = c.GetComponent<Rigidbody>();
+            return body != null && !body.isKinematic;
+        }
+
+        /// <summary>
+        /// Moves the bodies, then tells both objects of each pair of boxes that overlap now and did not
+        /// in the step before, one of them on a moving body: OnTriggerEnter when either is a trigger,
+        /// else OnCollisionEnter.
+        /// </summary>
+        internal static void Step(float dt)
+        {
+            foreach (var body in Host.Live<Rigidbody>().Where(b => !b.isKinematic))
+            {
+                body.velocity += gravity * dt;
+                body.transform.position += body.velocity * dt;
+            }
+            var boxes = Host.Live<BoxCollider>();
+            var now = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < boxes.Count; i++)
+                for (int j = i + 1; j < boxes.Count; j++)
+                {
+                    BoxCollider a = boxes[i], b = boxes[j];
+                    if (!a.enabled || !b.enabled || !Moving(a) && !Moving(b)) continue;
+                    if (Enumerable.Range(0, 3).Any(k => Axis(a.min, k) >= Axis(b.max, k) || Axis(b.min, k) >= Axis(a.max, k))) continue;
+                    now.Add((a, b));
+                    if (touching.Contains((a, b))) continue;
+                    bool trigger = a.isTrigger || b.isTrigger;
+                    a.gameObject.SendMessage(trigger ? "OnTriggerEnter" : "OnCollisionEnter", trigger ? b : (object)new Collision(b, a), SendMessageOptions.DontRequireReceiver);
+                    b.gameObject.SendMessage(trigger ? "OnTriggerEnter" : "OnCollisionEnter", trigger ? a : (object)new Collision(a, b), SendMessageOptions.DontRequireReceiver);
+                }
+            touching.Clear();
+            touching.UnionWith(now);
+        }
+
+        /// <summary>The nearest enabled box that the ray enters within maxDistance.</summary>
+        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
+        {
+            hit = default;
+            float nearest = maxDistance;
+            foreach (var box in Host.Live<BoxCollider>().Where(b => b.enabled))
+            {
+                float enter = 0, exit = maxDistance;
+                for (int k = 0; k < 3; k++)
+                {
+                    float o = Axis(ray.origin, k), d = Axis(ray.direction, k), lo = Axis(box.min, k), hi = Axis(box.max, k);
+                    if (d == 0) { if (o < lo || o > hi) enter = float.MaxValue; continue; }
+                    enter = System.Math.Max(enter, System.Math.Min((lo - o) / d, (hi - o) / d));
+                    exit = System.Math.Min(exit, System.Math.Max((lo - o) / d, (hi - o) / d));
+                }
+                if (enter > exit || enter >= nearest) continue;
+                nearest = enter;
+                hit = new RaycastHit { point = ray.origin + ray.direction * enter, collider = box };
+            }
+            return hit.collider != null;
+        }
     }
 
     public class Camera : Behaviour
     {
         public Color backgroundColor;
-        public static Camera main => null;
-        public Ray ScreenPointToRay(Vector3 position) => default;
+
+        /// <summary>The first enabled camera tagged MainCamera.</summary>
+        public static Camera main => Host.Live<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
+
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            float half = 5, aspect = (float)Screen.width / Screen.height;
+            var offset = new Vector3((position.x / Screen.width * 2 - 1) * half * aspect, (position.y / Screen.height * 2 - 1) * half, 0);
+            return new Ray(transform.position + offset, Vector3.forward);
+        }
     }
 }
