@@ -19,6 +19,9 @@ public static class Scene
         camera.backgroundColor = new Color(0.1f, 0.1f, 0.2f);
         Root("EventSystem").AddComponent<EventSystem>();
 
+        Root("GameServices").AddComponent<GameServicesManager>();
+        Root("AchievementManager").AddComponent<AchievementManager>();
+
         var levelManager = Root("LevelManager");
         var level = Child(levelManager, "Level").AddComponent<Level>();
         levelManager.AddComponent<LevelManager>();
@@ -32,6 +35,15 @@ public static class Scene
         var leaderboard = level.GetComponent<Leaderboard>();
         leaderboard.id = "best_score";
         leaderboard.name = "Best Score";
+        level.gameObject.AddComponent<GameServicesLeaderboard>();
+        level.OnFinished.AddListener(() => level.SetCompleted(true));
+
+        var achievements = Root("Achievements");
+        Achievement<AchievementScore>(achievements, "achievement_score_20").score = 20;
+        Achievement<AchievementGamesPlayed>(achievements, "achievement_games_played_3").gamesPlayed = 3;
+        Achievement<AchievementGameOverAt>(achievements, "achievement_game_over_at_7").gameOverAt = 7;
+        Achievement<AchievementDoubleScore>(achievements, "achievement_double_score_10").score = 10;
+        Achievement<AchievementLevelCompleted>(achievements, "achievement_level_1_completed").level = level;
 
         Label("ScoreText", UILevelText.Action.Score, "");
         Label("LastScoreText", UILevelText.Action.LastScore, "Last ");
@@ -71,6 +83,14 @@ public static class Scene
         Box(missZone, new Vector3(11, 0, 0), new Vector3(2, 20, 2));
 
         foreach (var root in roots) root.SetActive(true);
+    }
+
+    static T Achievement<T>(GameObject parent, string id) where T : AchievementMono
+    {
+        var achievement = Child(parent, typeof(T).Name).AddComponent<T>();
+        achievement.id = id;
+        achievement.name = id;
+        return achievement;
     }
 
     static BoxCollider Box(GameObject go, Vector3 center, Vector3 size)

@@ -16,21 +16,33 @@ public abstract class GameTest
         Start();
     }
 
-    static void Start()
+    static void Start(System.Action beforeFirstFrame = null, bool restart = false)
     {
-        Host.Reset();
+        Host.Reset(restart);
         Host.prefsFile = prefs;
         AchievementManager.achievements.Clear();
         Scene.Build();
+        beforeFirstFrame?.Invoke();
         Host.Run(0.1f);
     }
 
     /// <summary>Quits and starts the game again with the PlayerPrefs it saved.</summary>
-    protected static void Restart()
+    protected static void Restart(System.Action beforeFirstFrame = null)
     {
         Host.Broadcast("OnApplicationQuit");
         PlayerPrefs.Save();
-        Start();
+        Start(beforeFirstFrame, true);
+    }
+
+    /// <summary>What the action prints.</summary>
+    protected static string Output(System.Action action)
+    {
+        var output = new StringWriter();
+        var console = System.Console.Out;
+        System.Console.SetOut(output);
+        try { action(); }
+        finally { System.Console.SetOut(console); }
+        return output.ToString();
     }
 
     protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();

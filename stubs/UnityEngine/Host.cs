@@ -33,8 +33,8 @@ namespace UnityEngine
         static double lastFrame;
         static readonly Dictionary<(Type, string, Type), MethodInfo> methods = new Dictionary<(Type, string, Type), MethodInfo>();
 
-        /// <summary>Raised by Reset, so that plug-in stand-ins start anew too.</summary>
-        public static event Action onReset;
+        /// <summary>Raised by Reset with its restart flag, so that plug-in stand-ins start anew too.</summary>
+        public static event Action<bool> onReset;
 
         /// <summary>The length of one frame at Application.targetFrameRate (60 when unset).</summary>
         public static float frameTime => 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
@@ -99,8 +99,11 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Destroys every object and clears the clocks, input and in-memory prefs.</summary>
-        public static void Reset()
+        /// <summary>
+        /// Destroys every object and clears the clocks, input and in-memory prefs. A restart is the
+        /// app starting again on the same machine: outside services keep what they hold.
+        /// </summary>
+        public static void Reset(bool restart = false)
         {
             foreach (var g in objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(g);
             objects.Clear();
@@ -117,7 +120,7 @@ namespace UnityEngine
             PlayerPrefs.Load(null);
             Application.targetFrameRate = -1;
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            onReset?.Invoke();
+            onReset?.Invoke(restart);
         }
 
         /// <summary>Sends a message to every live behaviour (e.g. OnApplicationPause, OnApplicationQuit).</summary>
