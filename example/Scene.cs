@@ -19,6 +19,40 @@ public static class Scene
         camera.backgroundColor = new Color(0.1f, 0.1f, 0.2f);
         Root("EventSystem").AddComponent<EventSystem>();
 
+        var bundle = Root("BundleManager").AddComponent<BundleManager>();
+        bundle.bundleName = "Archery";
+        bundle.bundleVersion = "1.2.0";
+        bundle.bundleIdentifier = "com.example.archery";
+        Root("GoogleAnalytics").AddComponent<GoogleAnalytics>().trackingIdAndroid = "UA-00000000-1";
+        Root("Analytics").AddComponent<AnalyticsManager>();
+        Root("FirebaseAnalytics").AddComponent<FirebaseAnalytics>();
+        var remoteConfig = Root("RemoteConfig").AddComponent<RemoteConfig>();
+        remoteConfig.appleApp = new RemoteApp();
+        remoteConfig.androidApp = new RemoteApp();
+        remoteConfig.debugMode = true;
+        Root("LogEventOnGameOver").AddComponent<LogEventOnGameOver>();
+        var button = Root("Button").AddComponent<UIButtonLogEvent>();
+        button.category = "UI";
+        button.action = "Click";
+        button.label = "Play";
+        button.value = 1;
+
+        var adManager = Root("AdManager").AddComponent<AdManager>();
+        adManager.enableAds = true;
+        adManager.cacheInterstitialOnStart = true;
+        var adMob = Child(adManager.gameObject, "Prime31AdMobNetwork").AddComponent<Prime31AdMobNetwork>();
+        adMob.AndroidBannerId = "ca-app-pub-0000000000000000/1111111111";
+        adMob.AndroidInterstitialId = "ca-app-pub-0000000000000000/2222222222";
+        adMob.enableBanner = true;
+        adMob.priority = 2;
+        adMob.showInterstitialOnApplicationPause = true;
+        var chartboost = Child(adManager.gameObject, "Prime31ChartboostNetwork").AddComponent<Prime31ChartboostNetwork>();
+        chartboost.AndroidAppId = "000000000000000000000001";
+        chartboost.AndroidSignature = "0000000000000000000000000000000000000001";
+        chartboost.showInterstitialOnEscape = true;
+        Child(adManager.gameObject, "AdMobNetwork").AddComponent<AdMobNetwork>();
+        Child(adManager.gameObject, "ChartboostNetwork").AddComponent<ChartboostNetwork>();
+
         Root("GameServices").AddComponent<GameServicesManager>();
         Root("AchievementManager").AddComponent<AchievementManager>();
 
@@ -37,6 +71,7 @@ public static class Scene
         leaderboard.name = "Best Score";
         level.gameObject.AddComponent<GameServicesLeaderboard>();
         level.OnFinished.AddListener(() => level.SetCompleted(true));
+        level.OnFinished.AddListener(adManager.ShowInterstitial);
 
         var achievements = Root("Achievements");
         Achievement<AchievementScore>(achievements, "achievement_score_20").score = 20;

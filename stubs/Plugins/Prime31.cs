@@ -2,7 +2,8 @@
 // a plain in-memory service for one player: sign-in succeeds; it remembers the best score per
 // leaderboard and each achievement's state (0 unlocked, 1 revealed) and answers from that; calls
 // that need a signed-in player fail or do nothing while signed out; its views print what they
-// would show. A host reset signs out; unless it is a restart, the service forgets all. AdMob and Chartboost: members only so far.
+// would show. A host reset signs out; unless it is a restart, the service forgets all.
+// AdMob and Chartboost (ad services) are plain stand-ins that print what they show.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -143,20 +144,30 @@ namespace Prime31
     public enum AdMobBanner { SmartBanner }
     public enum AdMobLocation { BottomCenter }
 
+    /// <summary>An interstitial asked for is received at once; what is shown is printed.</summary>
     public static class AdMob
     {
-        public static event Action interstitialReceivedAdEvent;
-        public static void requestInterstitial(string androidUnitId, string iosUnitId) { }
-        public static void displayInterstitial() { }
-        public static void createBanner(string iosUnitId, string androidUnitId, AdMobBanner type, AdMobLocation placement) { }
-        public static void hideBanner(bool shouldHide) { }
+        public static Action interstitialReceivedAdEvent;
+
+        public static void requestInterstitial(string androidUnitId, string iosUnitId) => interstitialReceivedAdEvent?.Invoke();
+        public static void displayInterstitial() => Debug.Log("AdMob: interstitial shown");
+        public static void createBanner(string iosUnitId, string androidUnitId, AdMobBanner type, AdMobLocation placement)
+            => Debug.Log("AdMob: banner " + androidUnitId + " shown at " + placement);
+        public static void hideBanner(bool shouldHide) => Debug.Log("AdMob: banner " + (shouldHide ? "hidden" : "shown"));
     }
 
+    /// <summary>An interstitial cached at a location is ready there until shown; what is shown is printed.</summary>
     public static class Chartboost
     {
-        public static void init(string androidAppId, string androidAppSignature, string iosAppId, string iosAppSignature, bool shouldRequestInterstitialsInFirstSession) { }
-        public static void cacheInterstitial(string location) { }
-        public static bool hasCachedInterstitial(string location) => false;
-        public static void showInterstitial(string location) { }
+        static readonly HashSet<string> cached = new HashSet<string>();
+
+        static Chartboost() { Host.onReset += restart => cached.Clear(); }
+
+        public static void init(string androidAppId, string androidAppSignature, string iosAppId, string iosAppSignature, bool shouldRequestInterstitialsInFirstSession)
+            => Debug.Log("Chartboost: init " + androidAppId);
+        public static void cacheInterstitial(string location) => cached.Add(location);
+        public static bool hasCachedInterstitial(string location) => cached.Contains(location);
+        public static void showInterstitial(string location)
+            => Debug.Log(cached.Remove(location) ? "Chartboost: interstitial shown at " + location : "Chartboost: no interstitial cached at " + location);
     }
 }
