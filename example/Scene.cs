@@ -3,6 +3,7 @@
 // activated in order (LevelManager before anything that reads Level.current).
 using System.Collections.Generic;
 using Hovel;
+using Seltevex;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -117,7 +118,46 @@ public static class Scene
         Box(missZone, new Vector3(0, -7, 0), new Vector3(40, 2, 2));
         Box(missZone, new Vector3(11, 0, 0), new Vector3(2, 20, 2));
 
+        var lives = Root("Lives").AddComponent<LifeManager>();
+        var livesUI = lives.gameObject.AddComponent<LifeManagerUI>();
+        livesUI.lifeManager = lives;
+        livesUI.currentLivesText = Child(lives.gameObject, "LivesText").AddComponent<Text>();
+        livesUI.timeRemainingText = Child(lives.gameObject, "LivesTimeText").AddComponent<Text>();
+        lives.onUpdated.AddListener(livesUI.UpdateUI);
+
+        Panel("MainMenu").showOnStart = true;
+        Panel("PauseMenu").showOnPause = true;
+        var gameOverMenu = Panel("GameOverMenu");
+        gameOverMenu.gameObject.AddComponent<MenuPanelOptions>().delay = 1;
+        level.OnFinished.AddListener(gameOverMenu.Show);
+
+        var background = Root("Background");
+        background.AddComponent<Image>();
+        background.AddComponent<ImageColor>().target = camera.gameObject;
+        Child(bow.gameObject, "BowShadow", new Vector3(0, -4.5f, 0)).AddComponent<Shadow>().y = -4.5f;
+        var risingText = Root("RisingText", new Vector3(0, 3, 0));
+        risingText.AddComponent<Renderer>();
+        risingText.AddComponent<RisingText>();
+        var logo = Root("Logo").AddComponent<PlayAnimationOnStart>();
+        logo.animation = logo.gameObject.AddComponent<Animation>();
+        logo.clip = new AnimationClip { name = "LogoIntro" };
+        logo.delay = 0.5f;
+        var storeBadge = Root("StoreBadge").AddComponent<ActivateOS>();
+        storeBadge.target = Child(storeBadge.gameObject, "GooglePlayBadge");
+        storeBadge.target.SetActive(false);
+        Root("Persistent").AddComponent<DontDestroyOnLoad>();
+        Root("UIasd").AddComponent<UIasd>();
+
         foreach (var root in roots) root.SetActive(true);
+    }
+
+    /// <summary>A menu panel whose Animator takes its Show and Hide triggers; its raycaster takes clicks.</summary>
+    static MenuPanel Panel(string name)
+    {
+        var panel = Root(name);
+        panel.AddComponent<Animator>();
+        panel.AddComponent<GraphicRaycaster>();
+        return panel.AddComponent<MenuPanel>();
     }
 
     static T Achievement<T>(GameObject parent, string id) where T : AchievementMono

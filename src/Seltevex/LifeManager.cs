@@ -131,7 +131,7 @@ namespace Seltevex {
 		/// </summary>
 		public string SecondsToText (double seconds) {
 			float minutes = Mathf.Floor (((float) seconds) / 60);
-			float addedSeconds = Mathf.RoundToInt (((float) seconds) % 60);
+			float addedSeconds = Mathf.Floor (((float) seconds) % 60);
 			
 			float hours = Mathf.CeilToInt (((float) seconds) / 3600f);
 			

@@ -93,7 +93,7 @@ namespace UnityEngine
 
     public class Component : Object
     {
-        internal bool awoken, started;
+        internal bool awoken, started, live;
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
@@ -112,9 +112,8 @@ namespace UnityEngine
             get => _enabled;
             set
             {
-                if (_enabled == value) return;
                 _enabled = value;
-                if (awoken && gameObject.activeInHierarchy) Host.Send(this, value ? "OnEnable" : "OnDisable");
+                if (awoken && gameObject.activeInHierarchy) Host.SetLive(this, value);
             }
         }
     }

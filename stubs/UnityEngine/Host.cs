@@ -165,14 +165,22 @@ namespace UnityEngine
         {
             c.awoken = true;
             Send(c, "Awake");
-            if (c is Behaviour b && b.enabled && !c.destroyed) Send(c, "OnEnable");
+            if (c is Behaviour b && b.enabled && !c.destroyed) SetLive(c, true);
+        }
+
+        /// <summary>OnEnable when a behaviour comes to life, OnDisable when it leaves it, each once.</summary>
+        internal static void SetLive(Component c, bool live)
+        {
+            if (!(c is Behaviour) || c.live == live) return;
+            c.live = live;
+            Send(c, live ? "OnEnable" : "OnDisable");
         }
 
         internal static void Activate(GameObject go, bool on)
         {
             foreach (var c in go.components.ToList())
                 if (on && !c.awoken) Wake(c);
-                else if (c is Behaviour b && b.enabled && c.awoken) Send(c, on ? "OnEnable" : "OnDisable");
+                else if (c.awoken) SetLive(c, on && c is Behaviour b && b.enabled);
             foreach (var child in go.transform.children.ToList())
                 if (child.gameObject.active) Activate(child.gameObject, on);
         }
@@ -194,7 +202,7 @@ namespace UnityEngine
             }
             else if (obj is Component c)
             {
-                if (c is Behaviour b && b.enabled && c.awoken && c.gameObject.activeInHierarchy) Send(c, "OnDisable");
+                SetLive(c, false);
                 End(c);
                 c.gameObject.components.Remove(c);
             }

@@ -115,7 +115,6 @@ namespace UnityEngine
         public static float Clamp(float value, float min, float max) => Math.Min(Math.Max(value, min), max);
         public static float Abs(float f) => Math.Abs(f);
         public static float Floor(float f) => (float)Math.Floor(f);
-        public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
     }
 
