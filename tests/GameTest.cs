@@ -34,16 +34,17 @@ public abstract class GameTest
         Start(beforeFirstFrame, true);
     }
 
-    /// <summary>What the action prints.</summary>
+    /// <summary>What the action prints; printed holds it while the action runs.</summary>
     protected static string Output(System.Action action)
     {
-        var output = new StringWriter();
         var console = System.Console.Out;
-        System.Console.SetOut(output);
+        System.Console.SetOut(printed = new StringWriter());
         try { action(); }
         finally { System.Console.SetOut(console); }
-        return output.ToString();
+        return printed.ToString();
     }
+
+    protected static StringWriter printed;
 
     protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 

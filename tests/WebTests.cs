@@ -18,10 +18,22 @@ public class WebTests : GameTest
 
     static RemoteConfig remoteConfig => Find<RemoteConfig>("RemoteConfig");
 
+    /// <summary>Frames on the wall clock until the answers are in, for ten seconds at most.</summary>
+    static void RunUntil(Func<bool> done)
+    {
+        for (int i = 0; i < 100 && !done(); i++) Host.Run(0.1f, true);
+    }
+
+    static void LoadAndWaitForTheError()
+    {
+        remoteConfig.Load();
+        RunUntil(() => printed.ToString().Contains("Error"));
+    }
+
     [Fact]
     public void TheSheetIsStoredReadBackTypedAndTakenByTheAdsAndNetworks()
     {
-        Host.Run(1, true);
+        RunUntil(() => AdManager.instance.interstitialShowFrequency == 3);
         Assert.Equal(3, RemoteConfig.GetInt("INTERSTITIAL_SHOW_FREQUENCY", 5));
         Assert.Equal(0, RemoteConfig.GetFloat("INTERSTITIAL_SHOW_DELAY", 0.05f));
         Assert.False(RemoteConfig.GetBool("CHARTBOOST_ENABLE_BANNER", true));
@@ -33,15 +45,15 @@ public class WebTests : GameTest
     [Fact]
     public void ABadAnswerOrAnUnreachableHostIsReportedAndChangesNothing()
     {
-        Host.Run(1, true);
+        RunUntil(() => AdManager.instance.interstitialShowFrequency == 3);
         CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("INTERSTITIAL_SHOW_FREQUENCY", "4");
         remoteConfig.androidApp.sheetName = "Missing";
-        Assert.Contains("Error: Connection error", Output(() => { remoteConfig.Load(); Host.Run(1, true); }));
+        Assert.Contains("Error: Connection error", Output(LoadAndWaitForTheError));
         Environment.SetEnvironmentVariable("WWW_HOST", "127.0.0.1:1");
         try
         {
             remoteConfig.androidApp.sheetName = "Config";
-            Assert.Contains("Error: Connection error", Output(() => { remoteConfig.Load(); Host.Run(1, true); }));
+            Assert.Contains("Error: Connection error", Output(LoadAndWaitForTheError));
         }
         finally { Environment.SetEnvironmentVariable("WWW_HOST", host); }
         Assert.Equal(4, RemoteConfig.GetInt("INTERSTITIAL_SHOW_FREQUENCY", 5));
@@ -57,7 +69,7 @@ public class WebTests : GameTest
             Level.current.AddScore(4);
             Level.current.GameOver();
             Find<UIButtonLogEvent>("Button").SendMessage("OnClick");
-            Host.Run(1.5f, true);
+            RunUntil(() => printed.ToString().Split("Google Analytics: Success").Length > 4);
         });
         Assert.Equal(id, PlayerPrefs.GetString("UniqueID"));
         Assert.Contains("t=appview", output);

@@ -22,7 +22,6 @@ namespace UnityEngine
         public static bool operator ==(Object a, Object b) => Dead(a) ? Dead(b) : !Dead(b) && ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !Dead(o);
-        public override string ToString() => name;
 
         /// <summary>Copies a GameObject and its children into a new root at the given pose.</summary>
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
@@ -52,7 +51,7 @@ namespace UnityEngine
         internal void Attach(Component c) { c.gameObject = this; components.Add(c); }
 
         public bool activeSelf => active;
-        public bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        internal bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
         {

@@ -13,8 +13,6 @@ namespace UnityEngine
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public override string ToString() => $"({F(x)}, {F(y)})";
-        internal static string F(float f) => f.ToString("0.00", CultureInfo.InvariantCulture);
     }
 
     public struct Vector3
@@ -37,7 +35,7 @@ namespace UnityEngine
         public override int GetHashCode() => (x, y, z).GetHashCode();
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp(t, 0, 1);
-        public override string ToString() => $"({Vector2.F(x)}, {Vector2.F(y)}, {Vector2.F(z)})";
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:0.00}, {1:0.00}, {2:0.00})", x, y, z);
     }
 
     public struct Quaternion
@@ -86,7 +84,6 @@ namespace UnityEngine
         }
 
         static float Degrees(double radians) => (float)((radians * Mathf.Rad2Deg + 360) % 360);
-        public override string ToString() => eulerAngles.ToString();
     }
 
     public struct Color
