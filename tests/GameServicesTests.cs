@@ -114,9 +114,9 @@ public class GameServicesTests : GameTest
     {
         PlayGame(15);
         Assert.False(online.isPending());
-        Assert.Contains("best_score: 15", Output(online.ShowLeaderboard).Replace("Leaderboard ", ""));
+        Assert.Contains("Leaderboard best_score: 15", Output(online.ShowLeaderboard));
         PlayGame(9);
-        Assert.Contains("best_score: 15", Output(online.ShowLeaderboard).Replace("Leaderboard ", ""));
+        Assert.Contains("Leaderboard best_score: 15", Output(online.ShowLeaderboard));
 
         Restart(SignedOutAtStart);
         PlayGame(40);
@@ -125,7 +125,7 @@ public class GameServicesTests : GameTest
         Assert.True(online.isPending());
         services.ShowLeaderboards();
         Assert.False(online.isPending());
-        Assert.Contains("best_score: 40", Output(online.ShowLeaderboard).Replace("Leaderboard ", ""));
+        Assert.Contains("Leaderboard best_score: 40", Output(online.ShowLeaderboard));
     }
 
     [Fact]

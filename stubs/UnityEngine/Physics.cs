@@ -96,13 +96,15 @@ namespace UnityEngine
                 body.transform.position += body.velocity * dt;
             }
             var boxes = Host.Live<BoxCollider>();
+            var bounds = boxes.Select(b => (min: b.min, max: b.max)).ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < boxes.Count; i++)
                 for (int j = i + 1; j < boxes.Count; j++)
                 {
                     BoxCollider a = boxes[i], b = boxes[j];
                     if (!a.enabled || !b.enabled || !Moving(a) && !Moving(b)) continue;
-                    if (Enumerable.Range(0, 3).Any(k => Axis(a.min, k) >= Axis(b.max, k) || Axis(b.min, k) >= Axis(a.max, k))) continue;
+                    var (p, q) = (bounds[i], bounds[j]);
+                    if (Enumerable.Range(0, 3).Any(k => Axis(p.min, k) >= Axis(q.max, k) || Axis(q.min, k) >= Axis(p.max, k))) continue;
                     now.Add((a, b));
                     if (touching.Contains((a, b))) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
