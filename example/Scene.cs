@@ -28,8 +28,6 @@ public static class Scene
         Root("Analytics").AddComponent<AnalyticsManager>();
         Root("FirebaseAnalytics").AddComponent<FirebaseAnalytics>();
         var remoteConfig = Root("RemoteConfig").AddComponent<RemoteConfig>();
-        remoteConfig.appleApp = new RemoteApp();
-        remoteConfig.androidApp = new RemoteApp();
         remoteConfig.debugMode = true;
         Root("LogEventOnGameOver").AddComponent<LogEventOnGameOver>();
         var button = Root("Button").AddComponent<UIButtonLogEvent>();

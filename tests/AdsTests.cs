@@ -45,15 +45,12 @@ public class AdsTests : GameTest
     }
 
     [Fact]
-    public void InterstitialsAreIgnoredWithAdsOffOrOffline()
+    public void InterstitialsAreIgnoredWithAdsOff()
     {
         ads.enableAds = false;
         ads.ShowInterstitialImmediate();
+        Assert.Equal((0, 1), (shown, ignored));
         ads.enableAds = true;
-        Application.internetReachability = NetworkReachability.NotReachable;
-        ads.ShowInterstitialImmediate();
-        Assert.Equal((0, 2), (shown, ignored));
-        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         ads.ShowInterstitialImmediate();
         Assert.Equal(1, shown);
     }

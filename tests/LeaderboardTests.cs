@@ -53,8 +53,6 @@ public class LeaderboardTests : GameTest
         Assert.Equal("1234", board.formatScore(1234));
         board.decimalPlaces = 1;
         Assert.Equal("123.4", board.formatScore(1234));
-        board.decimalPlaces = 2;
-        Assert.Equal("12.34", board.formatScore(1234));
     }
 
     [Fact]

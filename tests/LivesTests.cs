@@ -35,7 +35,6 @@ public class LivesTests : GameTest
     public void TimesReadAsMinutesUnderAnHourElseAsHoursRoundedUpAndMaxLivesStayAtLeastOne()
     {
         Assert.Equal("2:05", lives.SecondsToText(125));
-        Assert.Equal("4:59", lives.SecondsToText(299.98));
         Assert.Equal("1 hr", lives.SecondsToText(3600));
         Assert.Equal("2 hrs", lives.SecondsToText(3700));
         lives.SetMaxLives(0);

@@ -3,8 +3,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>With stubs/Web started on a free loopback port, and WWW_HOST pointing at it.</summary>
-public class WebTests : GameTest
+/// <summary>With stubs/Web started on a free loopback port, and WWW_HOST pointing at it while each test runs.</summary>
+public class WebTests : GameTest, IDisposable
 {
     static readonly string host;
 
@@ -13,7 +13,17 @@ public class WebTests : GameTest
         var app = WebServices.Create("http://127.0.0.1:0");
         app.StartAsync().Wait();
         host = new Uri(app.Urls.First()).Authority;
-        Environment.SetEnvironmentVariable("WWW_HOST", host);
+    }
+
+    // Set before GameTest's constructor builds the scene; the other tests run offline.
+    readonly string online = PointAt(host);
+
+    public void Dispose() => PointAt(null);
+
+    static string PointAt(string to)
+    {
+        Environment.SetEnvironmentVariable("WWW_HOST", to);
+        return to;
     }
 
     static RemoteConfig remoteConfig => Find<RemoteConfig>("RemoteConfig");
@@ -49,13 +59,9 @@ public class WebTests : GameTest
         CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("INTERSTITIAL_SHOW_FREQUENCY", "4");
         remoteConfig.androidApp.sheetName = "Missing";
         Assert.Contains("Error: Connection error", Output(LoadAndWaitForTheError));
-        Environment.SetEnvironmentVariable("WWW_HOST", "127.0.0.1:1");
-        try
-        {
-            remoteConfig.androidApp.sheetName = "Config";
-            Assert.Contains("Error: Connection error", Output(LoadAndWaitForTheError));
-        }
-        finally { Environment.SetEnvironmentVariable("WWW_HOST", host); }
+        PointAt("127.0.0.1:1");
+        remoteConfig.androidApp.sheetName = "Config";
+        Assert.Contains("Error: Connection error", Output(LoadAndWaitForTheError));
         Assert.Equal(4, RemoteConfig.GetInt("INTERSTITIAL_SHOW_FREQUENCY", 5));
     }
 

@@ -13,7 +13,7 @@ namespace UnityEngine
     public class Object
     {
         string _name;
-        internal bool destroyed, dontDestroyOnLoad;
+        internal bool destroyed;
 
         public virtual string name { get => _name; set => _name = value; }
 
@@ -29,7 +29,8 @@ namespace UnityEngine
 
         /// <summary>The object goes at the end of the frame.</summary>
         public static void Destroy(Object obj) => Host.destroyQueue.Add(obj);
-        public static void DontDestroyOnLoad(Object obj) => obj.dontDestroyOnLoad = true;
+        /// <summary>Loading a level keeps every object.</summary>
+        public static void DontDestroyOnLoad(Object obj) { }
         public static T FindObjectOfType<T>() where T : Object => Host.Live<T>().FirstOrDefault();
     }
 

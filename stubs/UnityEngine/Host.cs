@@ -119,7 +119,6 @@ namespace UnityEngine
             Physics.touching.Clear();
             PlayerPrefs.Load(null);
             Application.targetFrameRate = -1;
-            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             onReset?.Invoke(restart);
         }
 

@@ -3,7 +3,6 @@
 // device with no network. A coroutine that yields it waits until it is done.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -30,8 +29,6 @@ namespace UnityEngine
                 text = await response.Content.ReadAsStringAsync();
                 string status = (int)response.StatusCode + " " + response.ReasonPhrase;
                 responseHeaders["STATUS"] = "HTTP/" + response.Version + " " + status;
-                foreach (var header in response.Headers.Concat(response.Content.Headers))
-                    responseHeaders[header.Key] = string.Join(", ", header.Value);
                 if (!response.IsSuccessStatusCode) error = status;
             }
             catch (Exception e) { error = e.Message; }
