@@ -96,14 +96,14 @@ namespace UnityEngine
                 body.transform.position += body.velocity * dt;
             }
             var boxes = Host.Live<BoxCollider>();
-            var bounds = boxes.Select(b => (min: b.min, max: b.max)).ToList();
+            var bounds = boxes.Select(b => (min: b.min, max: b.max, moving: Moving(b))).ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < boxes.Count; i++)
                 for (int j = i + 1; j < boxes.Count; j++)
                 {
                     BoxCollider a = boxes[i], b = boxes[j];
-                    if (!a.enabled || !b.enabled || !Moving(a) && !Moving(b)) continue;
                     var (p, q) = (bounds[i], bounds[j]);
+                    if (!a.enabled || !b.enabled || !p.moving && !q.moving) continue;
                     if (Enumerable.Range(0, 3).Any(k => Axis(p.min, k) >= Axis(q.max, k) || Axis(q.min, k) >= Axis(p.max, k))) continue;
                     now.Add((a, b));
                     if (touching.Contains((a, b))) continue;
@@ -123,9 +123,10 @@ namespace UnityEngine
             foreach (var box in Host.Live<BoxCollider>().Where(b => b.enabled))
             {
                 float enter = 0, exit = maxDistance;
+                Vector3 min = box.min, max = box.max;
                 for (int k = 0; k < 3; k++)
                 {
-                    float o = Axis(ray.origin, k), d = Axis(ray.direction, k), lo = Axis(box.min, k), hi = Axis(box.max, k);
+                    float o = Axis(ray.origin, k), d = Axis(ray.direction, k), lo = Axis(min, k), hi = Axis(max, k);
                     if (d == 0) { if (o < lo || o > hi) enter = float.MaxValue; continue; }
                     enter = System.Math.Max(enter, System.Math.Min((lo - o) / d, (hi - o) / d));
                     exit = System.Math.Min(exit, System.Math.Max((lo - o) / d, (hi - o) / d));
