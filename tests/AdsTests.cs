@@ -59,9 +59,9 @@ public class AdsTests : GameTest
     public void InterstitialsShowOnStartOnEscapeAndOnPause()
     {
         Assert.Contains("Chartboost: interstitial shown", Output(() => Restart(() => chartboost.showInterstitialOnStart = true)));
-        Assert.DoesNotContain("interstitial shown", Output(() => { Host.Key(KeyCode.Escape); Host.Step(Host.frameTime); }));
+        Assert.DoesNotContain("interstitial shown", Output(Escape));
         ads.CacheInterstitial();
-        Assert.Contains("Chartboost: interstitial shown", Output(() => { Host.Key(KeyCode.Escape); Host.Step(Host.frameTime); }));
+        Assert.Contains("Chartboost: interstitial shown", Output(Escape));
         Assert.Contains("AdMob: interstitial shown", Output(() => Host.Broadcast("OnApplicationPause", true)));
         Assert.DoesNotContain("interstitial shown", Output(() => Host.Broadcast("OnApplicationPause", false)));
     }

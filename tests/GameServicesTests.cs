@@ -11,8 +11,7 @@ public class GameServicesTests : GameTest
 
     static void PlayGame(int score)
     {
-        Find<LevelManager>("LevelManager").LoadLevel();
-        Host.Run(0.1f);
+        LoadLevel();
         level.AddScore(score);
         level.GameOver();
         Host.Run(1.1f);
@@ -71,8 +70,7 @@ public class GameServicesTests : GameTest
         // The last game scored 7: reaching 10 again does not unlock until a game after one of 10 or more.
         Assert.False(Achievement("achievement_double_score_10").isUnlocked());
         Assert.True(Achievement("achievement_games_played_3").isUnlocked());
-        Find<LevelManager>("LevelManager").LoadLevel();
-        Host.Run(0.1f);
+        LoadLevel();
         level.AddScore(10);
         Assert.True(Achievement("achievement_double_score_10").isUnlocked());
         Assert.False(Achievement("achievement_score_20").isUnlocked());

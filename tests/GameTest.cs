@@ -46,6 +46,20 @@ public abstract class GameTest
 
     protected static StringWriter printed;
 
+    /// <summary>The player presses Escape for one frame.</summary>
+    protected static void Escape()
+    {
+        Host.Key(KeyCode.Escape);
+        Host.Step(Host.frameTime);
+    }
+
+    /// <summary>Loads the level again and runs its first frames.</summary>
+    protected static void LoadLevel()
+    {
+        Find<LevelManager>("LevelManager").LoadLevel();
+        Host.Run(0.1f);
+    }
+
     protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 
     protected static string Text(string name) => Find<UnityEngine.UI.Text>(name).text;

@@ -13,8 +13,7 @@ public class LabelTests : GameTest
         Assert.Equal("Last 12", Text("LastScoreText"));
         Assert.Equal("Best 12", Text("BestScoreText"));
 
-        Find<LevelManager>("LevelManager").LoadLevel();
-        UnityEngine.Host.Run(0.1f);
+        LoadLevel();
         Level.current.AddScore(3);
         Find<UILevelText>("BestScoreText").suffix = " points";
         Level.current.GameOver();

@@ -17,8 +17,7 @@ public class LevelTests : GameTest
         Host.Run(1);
         Assert.True(level.isFinished);
 
-        Find<LevelManager>("LevelManager").LoadLevel();
-        Host.Run(0.1f);
+        LoadLevel();
         Assert.True(level.isPlaying && !level.isFinished);
         level.RemoveLife();
         Assert.Equal(0, level.Lives());

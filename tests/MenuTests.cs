@@ -8,12 +8,6 @@ public class MenuTests : GameTest
 {
     static string Triggers(string panel) => string.Join(" ", Find<Animator>(panel).triggers);
 
-    static void Escape()
-    {
-        Host.Key(KeyCode.Escape);
-        Host.Step(Host.frameTime);
-    }
-
     [Fact]
     public void APanelShownTriggersShowAndHidesTheOthersAndEscapeShowsThePausePanel()
     {

@@ -73,10 +73,7 @@ public class PlayTests : GameTest, System.IDisposable
     [Fact]
     public void AnArrowTurnsAlongItsFlightSticksInTheRingItMeetsAndAMissedOneRaisesTheMiss()
     {
-        Host.Drag(PressX, PressY, PullX, PullY);
-        var arrow = GameObject.Find("arrow");
-        arrow.name = "shot";
-        Host.Run(0.1f);
+        var arrow = Shoot(PullX, PullY, 0.1f);
         var body = arrow.GetComponent<Rigidbody>();
         Assert.Equal(Mathf.Atan2(body.velocity.y, body.velocity.x) * Mathf.Rad2Deg, arrow.transform.eulerAngles.z - 360, 1);
         Host.Run(0.5f);
