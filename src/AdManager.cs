@@ -281,6 +281,9 @@ public sealed class AdManager : MonoBehaviour {
 	/// without touching the counters or timers.
 	/// </summary>
 	void OnApplicationPause(bool pauseStatus) {
+		if (enableInterstitials == false || IsInternetReachable() == false || enableAds == false) {
+			return;
+		}
 		foreach (AdNetwork network in networks) {
 			if (network.showInterstitialOnApplicationPause == true) {
 				if (network.HasCachedInterstitial()) {
@@ -292,6 +295,9 @@ public sealed class AdManager : MonoBehaviour {
 	}
 
 	void OnEscape() {
+		if (enableInterstitials == false || IsInternetReachable() == false || enableAds == false) {
+			return;
+		}
 		foreach (AdNetwork network in networks) {
 			if (network.showInterstitialOnEscape == true) {
 				if (network.HasCachedInterstitial()) {

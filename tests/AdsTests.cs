@@ -50,6 +50,7 @@ public class AdsTests : GameTest
         ads.enableAds = false;
         ads.ShowInterstitialImmediate();
         Assert.Equal((0, 1), (shown, ignored));
+        Assert.DoesNotContain("interstitial shown", Output(() => { Escape(); Host.Broadcast("OnApplicationPause", true); }));
         ads.enableAds = true;
         ads.ShowInterstitialImmediate();
         Assert.Equal(1, shown);
