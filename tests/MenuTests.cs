@@ -9,7 +9,7 @@ public class MenuTests : GameTest
     static string Triggers(string panel) => string.Join(" ", Find<Animator>(panel).triggers);
 
     [Fact]
-    public void APanelShownTriggersShowAndHidesTheOthersAndEscapeShowsThePausePanel()
+    public void APanelShownTriggersShowAndHidesTheOthersButNotADestroyedOneAndEscapeShowsThePausePanel()
     {
         Assert.Equal("Show", Triggers("MainMenu"));
         Assert.Equal("", Triggers("PauseMenu"));
@@ -29,6 +29,12 @@ public class MenuTests : GameTest
         Time.timeScale = 1;
         pause.Toggle();
         pause.Show();
+        Assert.Equal("Show Hide Show", Triggers("PauseMenu"));
+
+        // A destroyed panel is no longer hidden by the others.
+        Object.Destroy(pause);
+        Host.Step(Host.frameTime);
+        Find<MenuPanel>("MainMenu").Show();
         Assert.Equal("Show Hide Show", Triggers("PauseMenu"));
     }
 

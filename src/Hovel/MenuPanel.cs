@@ -20,7 +20,7 @@ namespace Hovel{
 		private bool isVisible;
 		
 		/// <summary>
-		/// Shared by every panel. A panel joins once, in Awake.
+		/// Shared by every panel. A panel joins once, in Awake, and leaves when destroyed.
 		/// </summary>
 		private static List<MenuPanel> menuPanels = new List<MenuPanel>();
 		
@@ -29,6 +29,10 @@ namespace Hovel{
 			{
 				menuPanels.Add(this);
 			}
+		}
+		
+		void OnDestroy(){
+			menuPanels.Remove(this);
 		}
 		
 		void Start () {
