@@ -209,18 +209,19 @@ public class Leaderboard : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Cached maximum of the history regardless of ordering. It is 0 when the history is empty.
+	/// Cached best of the history by the ordering: its maximum, or its minimum when smaller is
+	/// better. It is 0 when the history is empty.
 	/// </summary>
 	public int BestScore(){
 		if(_bestScore == null){
 			// Update _bestScore
 			if(_bestScore == null){
-				_bestScore = 0;
+				_bestScore = ordering == Ordering.SmallerIsBetter && Scores().Count > 0 ? Scores()[0] : 0;
 			}
 		
 			List<int> scores = Scores();
 			foreach(int s in scores){
-				if(s > _bestScore)
+				if(ordering == Ordering.SmallerIsBetter ? s < _bestScore : s > _bestScore)
 					_bestScore = s;
 			}
 		}
@@ -250,7 +251,7 @@ public class Leaderboard : MonoBehaviour {
 	}
 	
 	public virtual void SubmitScore(int s){
-		if(s <= minLimit && s >= maxLimit){
+		if(s < minLimit || s > maxLimit){
 			return;
 		}
 		
@@ -269,7 +270,8 @@ public class Leaderboard : MonoBehaviour {
 				OnBestScore();
 			}
 		} else if(ordering == Ordering.SmallerIsBetter){
-			if(s < oldBest){
+			// The first score of an empty history is its best.
+			if(s < oldBest || Scores().Count == 1){
 				_bestScore = s;
 				OnBestScore();
 			}

@@ -15,9 +15,9 @@ public class LeaderboardTests : GameTest
     }
 
     [Fact]
-    public void SubmittedScoresAreKeptNewestFirstWithLastBestSumAndAverage()
+    public void SubmittedScoresAreKeptNewestFirstWithLastBestSumAndAverageButNotThoseOutsideTheLimits()
     {
-        Submit(12, 30, 5);
+        Submit(12, 30, 5, 100001, -1);
         Assert.Equal(new[] { 5, 30, 12 }, board.Scores());
         Assert.Equal(5, level.LastScore());
         Assert.Equal(30, level.BestScore());
@@ -34,16 +34,18 @@ public class LeaderboardTests : GameTest
         int bests = 0;
         Level.OnBestScoreHandler counter = l => bests++;
         Level.onBestScore += counter;
-        Submit(10);
-        Assert.True(board.isBestScore);
-        Submit(5);
-        Assert.False(board.isBestScore);
         board.ordering = Leaderboard.Ordering.SmallerIsBetter;
-        Submit(3);
+        Submit(30);
         Assert.True(board.isBestScore);
-        Submit(20);
+        Submit(40, 20, 25);
         Assert.False(board.isBestScore);
-        Assert.Equal(2, bests);
+        Assert.Equal(20, level.BestScore());
+        board.ordering = Leaderboard.Ordering.LargerIsBetter;
+        Submit(50);
+        Assert.True(board.isBestScore);
+        Submit(45);
+        Assert.False(board.isBestScore);
+        Assert.Equal(3, bests);
         Level.onBestScore -= counter;
     }
 
