@@ -4,9 +4,9 @@ using UnityEngine;
 public class RisingText : MonoBehaviour {
     public Color color = Color.white;
    
-    Vector3 crds_delta;
+    Vector3 crds_delta = new Vector3(0, 1, 0);
 	float alpha;
-	float life_loss;
+	float life_loss = .5f;
     Camera cam;
    
     /// <summary>
@@ -24,8 +24,6 @@ public class RisingText : MonoBehaviour {
 		alpha = 1f;
         // Needs a scene object named MainCamera.
         cam = GameObject.Find("MainCamera").GetComponent<Camera>();
-        crds_delta = new Vector3(0, 1, 0);
-        life_loss = .5f;
 	}
     
     // Update is called once per frame

@@ -10,6 +10,9 @@ public class EffectsTests : GameTest
         Camera.main.backgroundColor = new Color(1, 0, 0);
         Find<Bow>("Bow").transform.eulerAngles = new Vector3(0, 0, 30);
         var risingText = GameObject.Find("RisingText");
+        var spawned = new GameObject("Spawned");
+        spawned.AddComponent<Renderer>();
+        spawned.AddComponent<RisingText>().setup(7, 3, 2);
         var animation = Find<Animation>("Logo");
         Assert.False(animation.isPlaying);
         Assert.Equal("LogoIntro", animation.clip.name);
@@ -19,6 +22,10 @@ public class EffectsTests : GameTest
         Assert.Equal(-4.5f, GameObject.Find("BowShadow").transform.position.y, 3);
         Assert.Equal(4, risingText.transform.position.y, 1);
         Assert.Equal(0.5f, risingText.GetComponent<Renderer>().material.color.a, 1);
+        // A text given its points, duration and speed keeps them.
+        Assert.Equal("7", spawned.GetComponent<TextMesh>().text);
+        Assert.Equal(1.8f, spawned.transform.position.y, 1);
+        Assert.Equal(0.7f, spawned.GetComponent<Renderer>().material.color.a, 1);
         Assert.True(animation.isPlaying);
         Host.Run(1.1f);
         Assert.True(risingText == null);
