@@ -36,6 +36,7 @@ public class Bow : MonoBehaviour {
 	}
 
 	public void TouchStarted(Hovel.Touch touch) {
+		length = 0;
 		createArrow();
 		helper.enabled = true;
 	}

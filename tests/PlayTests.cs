@@ -88,6 +88,12 @@ public class PlayTests : GameTest, System.IDisposable
         var missed = Shoot(PullX, 600, 2);
         Assert.Equal("MissZone", missed.transform.parent.name);
         Assert.Equal((2, 1), (hits, misses));
+
+        // A press outside the touch area starts no touch: its release does not shoot the last arrow again.
+        Find<BoxCollider>("TouchArea").size = new Vector3(4, 4, 0.1f);
+        Host.Drag(PressX, PressY, PullX, PullY);
+        Host.Run(0.5f);
+        Assert.Equal("MissZone", missed.transform.parent?.name);
     }
 
     [Fact]

@@ -37,11 +37,11 @@ namespace Hovel
 
         void StartTouch()
         {
-            isMouseDown = true;
-            // startPosition is set only when the ray hits this object's own collider; if it
-            // misses, currentTouch keeps its previous value.
+            // A touch starts only when the ray hits this object's own collider; if it misses,
+            // the press is ignored until it is released.
             UpdatePosition(false, (float x, float y) =>
             {
+                isMouseDown = true;
                 currentTouch = new Touch();
                 currentTouch.startPosition = new Vector2(x, y);
                 currentTouch.startTime = Time.realtimeSinceStartup;
@@ -85,9 +85,8 @@ namespace Hovel
 
                 currentTouch.position = diff;
                 currentTouch.distance = distance;
+                currentTouch.deltaTime = Time.realtimeSinceStartup - currentTouch.startTime - currentTouch.time;
                 currentTouch.time = Time.realtimeSinceStartup - currentTouch.startTime;
-                // Subtracts the previous deltaTime rather than the time of the last update.
-                currentTouch.deltaTime = Time.realtimeSinceStartup - currentTouch.deltaTime;
                 currentTouch.deltaPosition = direction;
 
                 touchUpdated.Invoke(currentTouch);
