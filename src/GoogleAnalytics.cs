@@ -17,8 +17,7 @@ public class GoogleAnalytics : Manager<GoogleAnalytics>
 
 	void Start()
 	{
-		// The Android tracking ID is always used, whatever the platform.
-		trackingID = trackingIdAndroid;
+		trackingID = Application.platform == RuntimePlatform.IPhonePlayer ? trackingIdIOS : trackingIdAndroid;
 		bundleName = Manager<BundleManager>.instance.bundleName;
 		bundleVersion = Manager<BundleManager>.instance.bundleVersion;
 		bundleIdentifier = Manager<BundleManager>.instance.bundleIdentifier;

@@ -74,7 +74,7 @@ public class RemoteConfig : MonoBehaviour
 
 	public string GetUrl()
 	{
-		return androidApp.GetUrl();
+		return Application.platform == RuntimePlatform.IPhonePlayer ? appleApp.GetUrl() : androidApp.GetUrl();
 	}
 
 	public void Load()
@@ -91,7 +91,7 @@ public class RemoteConfig : MonoBehaviour
 		var url = GetUrl();
 		if (debugMode) Debug.Log("Connecting to webapp url: " + url);
 
-		WWW www = new WWW(url);
+		using WWW www = new WWW(url);
 
 		currentStatus = "Stablishing Connection... ";
 
@@ -104,7 +104,7 @@ public class RemoteConfig : MonoBehaviour
 
             if (elapsedTime >= maxWaitTime){
 				OnLoadFailed("Max wait time reached, connection aborted.");
-                  break;
+                  yield break;
             }
             yield return null;
          }

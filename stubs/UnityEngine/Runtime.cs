@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public enum KeyCode { Escape }
     public enum SystemLanguage { English }
-    public enum RuntimePlatform { Android }
+    public enum RuntimePlatform { Android, IPhonePlayer }
     public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Time
