@@ -29,13 +29,14 @@ public class GameServicesManager : Manager<GameServicesManager>
 
 	void OnEnable()
 	{	
-		// Only the success event is subscribed; AuthenticationFailed is never hooked up here.
 		GPGManager.authenticationSucceededEvent += AuthenticationSucceeded;
+		GPGManager.authenticationFailedEvent += AuthenticationFailed;
 	}
 	
 	void OnDisable()
 	{	
 		GPGManager.authenticationSucceededEvent -= AuthenticationSucceeded;
+		GPGManager.authenticationFailedEvent -= AuthenticationFailed;
 	}
 	#endregion
 

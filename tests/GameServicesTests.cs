@@ -91,7 +91,7 @@ public class GameServicesTests : GameTest
     }
 
     [Fact]
-    public void SignedInOnStartAndAViewAskedForWhileSignedOutSignsInFirst()
+    public void SignedInOnStartAndAViewAskedForWhileSignedOutSignsInFirstUnlessSignInFails()
     {
         Assert.True(PlayGameServices.isSignedIn());
         Restart(SignedOutAtStart);
@@ -103,6 +103,18 @@ public class GameServicesTests : GameTest
 
         Restart(SignedOutAtStart);
         Assert.Contains("PlayGameServices: Achievements", Output(services.ShowAcheievements));
+
+        // A failed sign-in is raised and drops the request: the next sign-in shows nothing.
+        Restart(SignedOutAtStart);
+        int failed = 0;
+        GameServicesManager.AuthenticationFailedHandler onFailed = () => failed++;
+        GameServicesManager.onAuthenticationFailed += onFailed;
+        Application.internetReachability = NetworkReachability.NotReachable;
+        services.ShowLeaderboards();
+        GameServicesManager.onAuthenticationFailed -= onFailed;
+        Assert.Equal(1, failed);
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Assert.DoesNotContain("PlayGameServices: Leaderboards", Output(GameServicesManager.Authenticate));
     }
 
     [Fact]

@@ -1,5 +1,5 @@
 // Stand-in for the Prime31 plug-ins. Play Game Services (a sign-in service and a game's server) is
-// a plain in-memory service for one player: sign-in succeeds; it remembers the best score per
+// a plain in-memory service for one player: sign-in succeeds while the network is reachable; it remembers the best score per
 // leaderboard and each achievement's state (0 unlocked, 1 revealed) and answers from that; calls
 // that need a signed-in player fail or do nothing while signed out; its views print what they
 // would show. A host reset signs out; unless it is a restart, the service forgets all.
@@ -35,6 +35,7 @@ namespace Prime31
     public static class GPGManager
     {
         public static Action<string> authenticationSucceededEvent;
+        public static Action<string> authenticationFailedEvent;
         public static Action userSignedOutEvent;
         public static Action<string> reloadDataForKeySucceededEvent;
         public static Action<string, bool> unlockAchievementSucceededEvent;
@@ -66,6 +67,12 @@ namespace Prime31
 
         public static void authenticate()
         {
+            if (Application.internetReachability == NetworkReachability.NotReachable)
+            {
+                Debug.Log("PlayGameServices: sign-in failed, no network");
+                GPGManager.authenticationFailedEvent?.Invoke("no network");
+                return;
+            }
             signedIn = true;
             Debug.Log("PlayGameServices: signed in as " + player);
             GPGManager.authenticationSucceededEvent?.Invoke(player);

@@ -119,6 +119,7 @@ namespace UnityEngine
             Physics.touching.Clear();
             PlayerPrefs.Load(null);
             Application.targetFrameRate = -1;
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             onReset?.Invoke(restart);
         }
 
