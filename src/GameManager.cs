@@ -111,7 +111,7 @@ public class GameManager : MonoBehaviour {
 	}
 
 	public void SetRandomBackgroundColor() {
-		int index = UnityEngine.Random.Range(0, colors.Count-1);
+		int index = UnityEngine.Random.Range(0, colors.Count);
 		SetBackgroundColor(colors[index]);
 	}
 

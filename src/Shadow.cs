@@ -12,7 +12,7 @@ public class Shadow : MonoBehaviour {
 	/// <summary>
 	/// Pins the object at height y and follows only x. It also runs in the editor.
 	/// </summary>
-	void FixedUpdate () {
+	void Update () {
 		transform.position = new Vector2(transform.position.x, y);
 	}
 }
