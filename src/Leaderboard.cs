@@ -216,7 +216,7 @@ public class Leaderboard : MonoBehaviour {
 		if(_bestScore == null){
 			// Update _bestScore
 			if(_bestScore == null){
-				_bestScore = ordering == Ordering.SmallerIsBetter && Scores().Count > 0 ? Scores()[0] : 0;
+				_bestScore = ordering == Ordering.SmallerIsBetter && ScoresCount() > 0 ? Scores()[0] : 0;
 			}
 		
 			List<int> scores = Scores();
@@ -271,7 +271,7 @@ public class Leaderboard : MonoBehaviour {
 			}
 		} else if(ordering == Ordering.SmallerIsBetter){
 			// The first score of an empty history is its best.
-			if(s < oldBest || Scores().Count == 1){
+			if(s < oldBest || ScoresCount() == 1){
 				_bestScore = s;
 				OnBestScore();
 			}
