@@ -1,8 +1,9 @@
 // Stand-in for the Prime31 plug-ins. Play Game Services (a sign-in service and a game's server) is
-// a plain in-memory service for one player: sign-in succeeds while the network is reachable; it remembers the best score per
-// leaderboard and each achievement's state (0 unlocked, 1 revealed) and answers from that; calls
-// that need a signed-in player fail or do nothing while signed out; its views print what they
-// would show. A host reset signs out; unless it is a restart, the service forgets all.
+// a plain in-memory service for one player: sign-in succeeds while the network is reachable; it
+// remembers the best score per leaderboard and each achievement's state (0 unlocked, 1 revealed)
+// and answers from that; calls that need a signed-in player fail or do nothing while signed out;
+// its views print what they would show. A host reset signs out; unless it is a restart, the
+// service forgets all.
 // AdMob and Chartboost (ad services) are plain stand-ins that print what they show.
 using System;
 using System.Collections.Generic;
