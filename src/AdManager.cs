@@ -231,10 +231,10 @@ public sealed class AdManager : MonoBehaviour {
 		// disables the 60 s rule.
 		bool showInterstitialByInterstitialCounter = interstitialCounter >= interstitialShowFrequency;
 		bool cacheByInterstitialCounter = interstitialCounter >= interstitialCacheFrequency;
-		bool showInterstitialByTimeFrenzy = timeSinceLastInterstitial >= interstitialMaxTimerFrequency && interstitialMaxTimerFrequency > 0;
+		bool showInterstitialByTimeFrequency = timeSinceLastInterstitial >= interstitialMaxTimerFrequency && interstitialMaxTimerFrequency > 0;
 		bool hasWaitedLongEnough = timeSinceLastInterstitialAttempt >= interstitialMinTimerFrequency;
 
-		if (hasWaitedLongEnough && (showInterstitialByInterstitialCounter || showInterstitialByTimeFrenzy)) {
+		if (hasWaitedLongEnough && (showInterstitialByInterstitialCounter || showInterstitialByTimeFrequency)) {
 			_ShowInterstitialImmediate(network);
 		} else {
 			OnShowInterstitalIgnored.Invoke();
