@@ -24,7 +24,7 @@ public class Bow : MonoBehaviour {
 		// Top tip, middle and bottom tip of the string line. Only the middle point moves.
 		bowStringPositions = new List<Vector3>();
 		bowStringPositions.Add(new Vector3(-0.44f,1.43f,0f));
-		bowStringPositions.Add(new Vector3(-0.44f,-0.06f,0f));
+		bowStringPositions.Add(bowStringDefaultPosition);
 		bowStringPositions.Add(new Vector3(-0.43f,-1.32f,0f));
 
 		bowStringPosition = bowStringDefaultPosition;
