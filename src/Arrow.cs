@@ -29,7 +29,7 @@ public class Arrow : MonoBehaviour {
 	public void Shoot(float force) {
 		GetComponent<Rigidbody>().isKinematic = false;
 
-		GetComponent<Rigidbody>().AddForce(Quaternion.Euler(new Vector3(transform.rotation.eulerAngles.x, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z)) * new Vector3(force, 0f, 0f), ForceMode.VelocityChange);
+		GetComponent<Rigidbody>().AddForce(Quaternion.Euler(transform.rotation.eulerAngles) * new Vector3(force, 0f, 0f), ForceMode.VelocityChange);
 	}
 	
 	// Update is called once per frame

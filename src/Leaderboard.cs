@@ -146,8 +146,7 @@ public class Leaderboard : MonoBehaviour {
 	}
 	
 	public int Score(){
-		int s = _score;
-		return s;
+		return _score;
 	}
 	
 	int? _bestScore;
